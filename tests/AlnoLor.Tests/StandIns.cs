@@ -89,10 +89,25 @@ namespace AlnoLor.Tests
                 foreach (Action<Form> step in steps)
                 {
                     Form form = WaitFor(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible));
-                    form.Invoke((MethodInvoker)(() => step(form)));
+                    try
+                    {
+                        form.Invoke((MethodInvoker)(() => step(form)));
+                    }
+                    catch (Exception)
+                    {
+                        // an unexpected dialog: cancel the dialogs that follow so that the call under test ends
+                        Task.Factory.StartNew(() => { while (true) Cancel(WaitFor(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible))); });
+                        throw;
+                    }
                     WaitFor(() => form.Visible && Application.OpenForms.Cast<Form>().Contains(form) ? null : form);
                 }
             }, TaskCreationOptions.LongRunning);
+        }
+
+        private static void Cancel(Form form)
+        {
+            form.Invoke((MethodInvoker)(() => form.DialogResult = DialogResult.Cancel));
+            Thread.Sleep(200);
         }
 
         private static Form WaitFor(Func<Form> find)
