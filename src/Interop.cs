@@ -26,7 +26,7 @@ namespace AlnoLor.CertificateAuthority
     /// SOAP client proxy of the clinical system's service CertificateService.asmx
     /// </summary>
     [WebServiceBinding(Name = "CertificateServiceSoap", Namespace = "http://tempuri.org/")]
-    public class CertificateService : System.Web.Services.Protocols.SoapHttpClientProtocol
+    public class CertificateService : SoapHttpClientProtocol
     {
     }
 }
