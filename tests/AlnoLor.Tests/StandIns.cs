@@ -40,6 +40,7 @@ namespace AlnoLor.Tests
             object cdb, productName, version, loginId, error, session;
             Task dialogs = Dialogs.Answer(form => form.DialogResult = DialogResult.Cancel);
             api.InitializeWithID(0, Address, "", "", "5001", ProductId, out cdb, out productName, out version, out loginId, out error, out initializeOutcome, out session);
+            Assert.True("3".Equals(initializeOutcome), "InitializeWithID: " + error);
             dialogs.Wait();
             api.Logon(ProductId, userName, password, out session, out error, out logonOutcome);
             sessionId = (string)session;
