@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using AlnoLor;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
