@@ -11,8 +11,9 @@ var data = XElement.Load(app.Configuration["Data"] ?? "data.xml");
 var organisation = data.Element("Organisation");
 var users = data.Element("Users").Elements("User").ToList();
 var patients = data.Element("Patients").Elements("Patient").ToList();
+var slots = data.Element("Slots").Elements("Slot").ToList();
 var started = DateTime.Now;
-foreach (var slot in data.Element("Slots").Elements("Slot"))
+foreach (var slot in slots)
     slot.SetAttributeValue("Time", started.AddMinutes((int)slot.Attribute("Minutes")).ToString("s"));
 var statuses = new Dictionary<string, string> { ["1"] = "Arrived", ["2"] = "InProgress", ["3"] = "Completed", ["4"] = "Resent" };
 
@@ -34,7 +35,7 @@ Reply Slots(XElement request, string status)
 {
     var from = DateTime.Now.AddMinutes(-int.Parse(P(request, C.MinutesBefore)));
     var to = DateTime.Now.AddMinutes(int.Parse(P(request, C.MinutesWithin)));
-    return Ok(List("Appointments", data.Element("Slots").Elements("Slot").Where(s => A(s, "Status") == status
+    return Ok(List("Appointments", slots.Where(s => A(s, "Status") == status
         && DateTime.Parse(A(s, "Time")) >= from && DateTime.Parse(A(s, "Time")) <= to)));
 }
 
@@ -94,7 +95,7 @@ var handlers = new Dictionary<string, Func<XElement, Reply>>
     },
     [C.SetAppointmentStatus] = request =>
     {
-        var slot = data.Element("Slots").Elements("Slot").FirstOrDefault(s => A(s, "Id") == P(request, C.AppointmentSlotId));
+        var slot = slots.FirstOrDefault(s => A(s, "Id") == P(request, C.AppointmentSlotId));
         if (slot == null || !statuses.TryGetValue(P(request, C.StatusId), out var status))
             return new Reply(C.Unsuccessful, "Unknown slot " + P(request, C.AppointmentSlotId) + " or status " + P(request, C.StatusId));
         slot.SetAttributeValue("Status", status);
