@@ -212,7 +212,7 @@ namespace AlnoLor
         /// <param name="sessionId">The new session id</param>
         /// <param name="error">Error message</param>
         /// <param name="outcome">Outcome of the logon</param>
-        /// <returns>1 (Expected Return 1)</returns>
+        /// <returns>1, or 0 when the username or password is refused</returns>
         public object Logon(String loginID, String userName, String password, out object sessionId, out object error, out object outcome)
         {
             try
@@ -265,6 +265,8 @@ namespace AlnoLor
                     {
                         outcome = 3;
                         error = "Username or Password Invalid - Please use your Partner Product Password and not the clinical Password";
+                        sessionId = SessionId = SecurityKeys = null;
+                        return 0;
                     }
                 }
 
@@ -1091,6 +1093,9 @@ namespace AlnoLor
             else
             {
                 #region Manual Validation of Security Keys
+
+                if (SecurityKeys == null)
+                    return false;
 
                 XmlDocument auth = new XmlDocument();
 

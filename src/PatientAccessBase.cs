@@ -169,7 +169,8 @@ namespace AlnoLor
 
         public void Dispose()
         {
-           
+            System.Net.ServicePointManager.ServerCertificateValidationCallback -=
+             new System.Net.Security.RemoteCertificateValidationCallback(ValidateServerCertificate);
         }
 
 

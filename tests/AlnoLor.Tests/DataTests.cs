@@ -158,9 +158,13 @@ namespace AlnoLor.Tests
         public void LogonWithWrongPasswordFails()
         {
             object other;
-            Assert.Equal(1, api.Logon(InteropStandIn.ProductId, "jbrown.partner", "Clinic#1", out other, out error, out outcome));
+            Assert.Equal(0, api.Logon(InteropStandIn.ProductId, "jbrown.partner", "Clinic#1", out other, out error, out outcome));
             Assert.Equal(3, outcome);
             Assert.Equal("Username or Password Invalid - Please use your Partner Product Password and not the clinical Password", error);
+
+            // the refused logon ends the session and the keys of the one before
+            Assert.Null(api.GetOrganisation(session, out xml, out error, out outcome));
+            Assert.Equal(4, outcome);
         }
 
         [Fact]

@@ -34,5 +34,13 @@ namespace AlnoLor.Tests
             Assert.Equal(1, result);
             Assert.Equal("1", outcome);
         }
+
+        [Fact]
+        public void DisposeReleasesTheCertificateCallback()
+        {
+            var callback = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+            new PatientAccessALTATECWeb().Dispose();
+            Assert.Equal(callback, System.Net.ServicePointManager.ServerCertificateValidationCallback);
+        }
     }
 }
