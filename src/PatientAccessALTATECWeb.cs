@@ -144,7 +144,7 @@ namespace AlnoLor
                     object response;
                     error = outcome = null;
 
-                    response = ExecuteDataCall(FormatMessage("Altatec.Interop.PatientAPI.AutoLogon", paramaters));
+                    response = ExecuteDataCall(FormatMessage(BelnoRaConstants.AutoLogon, paramaters));
 
                     Validator.ValidateXMLContent(ref response, ref error, ref outcome);
 
@@ -240,7 +240,7 @@ namespace AlnoLor
 
                     error = outcome = null;
 
-                    response = ExecuteDataCall(FormatMessage("Altatec.Interop.PatientAPI.AuthenticateExternalUser", paramaters));
+                    response = ExecuteDataCall(FormatMessage(BelnoRaConstants.AuthenticateExternalUser, paramaters));
 
                     Validator.ValidateXMLContent(ref response, ref error, ref outcome);
 
@@ -294,7 +294,7 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetOrganisation", paramaters, out organisationXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetOrganisation, paramaters, out organisationXml, out error, out outcome);
             }
             organisationXml = null;
             error = "User does not have access rights to use this function";
@@ -318,7 +318,7 @@ namespace AlnoLor
                 paramaters.Add("PatientNumber", patientID);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetPatientDemographics", paramaters, out outputXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetPatientDemographics, paramaters, out outputXml, out error, out outcome);
             }
             outputXml = null;
             error = "User does not have access rights to use this function";
@@ -342,7 +342,7 @@ namespace AlnoLor
                 paramaters.Add("PatientNumber", patientID.ToString());
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetMedicalRecord", paramaters, out medicalRecordXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetMedicalRecord, paramaters, out medicalRecordXml, out error, out outcome);
             }
             medicalRecordXml = null;
             error = "User does not have access rights to use this function";
@@ -367,7 +367,7 @@ namespace AlnoLor
                 paramaters.Add("NoOfDays", NoOfDays);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetEvents", paramaters, out medicalRecordXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetEvents, paramaters, out medicalRecordXml, out error, out outcome);
             }
             medicalRecordXml = null;
             error = "User does not have access rights to use this function";
@@ -390,7 +390,7 @@ namespace AlnoLor
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
                 paramaters.Add("PatientNumber", PatientID);
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetAttachments", paramaters, out matches, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetAttachments, paramaters, out matches, out error, out outcome);
             }
             matches = null;
             error = "User does not have access rights to use this function";
@@ -414,7 +414,7 @@ namespace AlnoLor
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
                 paramaters.Add("PatientNumber", patientID.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetCodedRecord", paramaters, out medicalRecordXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetCodedRecord, paramaters, out medicalRecordXml, out error, out outcome);
             }
             medicalRecordXml = null;
             error = "User does not have access rights to use this function";
@@ -438,7 +438,7 @@ namespace AlnoLor
                 paramaters.Add("NoOfDays", noOfDays);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetMedicationIssues", paramaters, out medicalRecordXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetMedicationIssues, paramaters, out medicalRecordXml, out error, out outcome);
             }
             medicalRecordXml = null;
             error = "User does not have access rights to use this function";
@@ -464,7 +464,7 @@ namespace AlnoLor
                 paramaters.Add("BatchSize", batchSize.ToString());
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetPatientSequence", paramaters, out outputXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetPatientSequence, paramaters, out outputXml, out error, out outcome);
             }
             outputXml = null;
             error = "User does not have access rights to use this function";
@@ -488,7 +488,7 @@ namespace AlnoLor
                 paramaters.Add("FromDate", fromDate);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetChangedPatients", paramaters, out outputXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetChangedPatients, paramaters, out outputXml, out error, out outcome);
             }
             outputXml = null;
             error = "User does not have access rights to use this function";
@@ -506,7 +506,7 @@ namespace AlnoLor
                 paramaters.Add("FromDate", fromDate);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetChangedPatientsMR", paramaters, out outputXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetChangedPatientsMR, paramaters, out outputXml, out error, out outcome);
             }
             outputXml = null;
             error = "User does not have access rights to use this function";
@@ -531,7 +531,7 @@ namespace AlnoLor
                 paramaters.Add("MinutesWithin", minutesWithIn);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetBookedPatients", paramaters, out outputXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetBookedPatients, paramaters, out outputXml, out error, out outcome);
             }
             outputXml = null;
             error = "User does not have access rights to use this function";
@@ -556,7 +556,7 @@ namespace AlnoLor
                 paramaters.Add("MinutesWithin", minutesWithin);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetArrivedPatients", paramaters, out outputXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetArrivedPatients, paramaters, out outputXml, out error, out outcome);
             }
             outputXml = null;
             error = "User does not have access rights to use this function";
@@ -581,7 +581,7 @@ namespace AlnoLor
                 paramaters.Add("MinutesWithin", within.ToString());
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetSentInPatients", paramaters, out sentin, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetSentInPatients, paramaters, out sentin, out error, out outcome);
             }
             sentin = null;
             error = "User does not have access rights to use this function";
@@ -606,7 +606,7 @@ namespace AlnoLor
 
                     UserInRoleGuid = new System.Guid(message.Parameters["UserInRoleGuid"]);
                     paramaters.Add("UserGuid", UserInRoleGuid.ToString());
-                    return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetCurrentUser", paramaters, out outputXml, out error, out outcome);
+                    return StandardCall(sessionId, BelnoRaConstants.GetCurrentUser, paramaters, out outputXml, out error, out outcome);
                 }
                 else
                 {
@@ -620,7 +620,7 @@ namespace AlnoLor
             {
                 PatientApiFormatter paramaters = new PatientApiFormatter();
                 paramaters.Add("UserGuid", Guid.Empty.ToString());
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetCurrentUser", paramaters, out outputXml, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetCurrentUser, paramaters, out outputXml, out error, out outcome);
             }
         }
 
@@ -642,7 +642,7 @@ namespace AlnoLor
                 paramaters.Add("MatchedTerms", matchedTerms);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetMatchedPatients", paramaters, out matchedLists, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetMatchedPatients, paramaters, out matchedLists, out error, out outcome);
             }
             matchedLists = null;
             error = "User does not have access rights to use this function";
@@ -733,7 +733,7 @@ namespace AlnoLor
                 paramaters.Add("StatusId", statusId);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.SetAppointmentStatus", paramaters, out response, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.SetAppointmentStatus, paramaters, out response, out error, out outcome);
             }
             error = "User does not have access rights to use this function";
             outcome = -1;
@@ -771,7 +771,7 @@ namespace AlnoLor
 
                 object response = string.Empty;
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.FileRecord", paramaters, out response, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.FileRecord, paramaters, out response, out error, out outcome);
             }
             catch (Exception e)
             {
@@ -800,7 +800,7 @@ namespace AlnoLor
                 paramaters.Add("PatientNumber", patientID);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                object x = StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetBase64AttachmentData", paramaters, out xmlAttachment, out error, out outcome);
+                object x = StandardCall(sessionId, BelnoRaConstants.GetBase64AttachmentData, paramaters, out xmlAttachment, out error, out outcome);
 
                 if (outcome.ToString() == (-1).ToString())
                     outcome = "0";
@@ -831,7 +831,7 @@ namespace AlnoLor
                 paramaters.Add("PatientNumber", patientId);
                 paramaters.Add("UserGuid", UserInRoleGuid.ToString());
 
-                return StandardCall(sessionId, "Altatec.Interop.PatientAPI.GetAttachments", paramaters, out xmlAttachment, out error, out outcome);
+                return StandardCall(sessionId, BelnoRaConstants.GetAttachments, paramaters, out xmlAttachment, out error, out outcome);
             }
             xmlAttachment = null;
             error = "User does not have access rights to use this function";
@@ -955,7 +955,7 @@ namespace AlnoLor
                             object outcome = null;
                             object response;
 
-                            response = ExecuteDataCall(FormatMessage("Altatec.Interop.PatientAPI.AuthenticateExternalUser", paramaters));
+                            response = ExecuteDataCall(FormatMessage(BelnoRaConstants.AuthenticateExternalUser, paramaters));
 
                             Validator.ValidateXMLContent(ref response, ref error, ref outcome);
 
@@ -1207,7 +1207,7 @@ namespace AlnoLor
                 object error = null;
                 object outcome = null;
                 object response = null;
-                response = ExecuteDataCall(FormatMessage("Altatec.Interop.PatientAPI.AddAPIUser", paramaters));
+                response = ExecuteDataCall(FormatMessage(BelnoRaConstants.AddAPIUser, paramaters));
 
                 Validator.ValidateXMLContent(ref response, ref error, ref outcome);
 
