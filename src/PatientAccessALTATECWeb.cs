@@ -135,11 +135,11 @@ namespace AlnoLor
                         UserInRoleGuid = new System.Guid(message.Parameters["UserInRoleGuid"]);
                     }
 
-                    paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                    paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
-                    paramaters.Add("cdb", CDB.ToString());
+                    paramaters.Add(BelnoRaConstants.CDB, CDB.ToString());
 
-                    paramaters.Add("ExternalPartyKey", MD5Helper.InsecureHash(ProductId.ToString().ToLower()));
+                    paramaters.Add(BelnoRaConstants.ExternalPartyKey, MD5Helper.InsecureHash(ProductId.ToString().ToLower()));
 
                     object response;
                     error = outcome = null;
@@ -229,14 +229,14 @@ namespace AlnoLor
                 {
                     PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                    paramaters.Add("username", userName);
-                    paramaters.Add("password", PasswordEncryption.EncryptString(password));
+                    paramaters.Add(BelnoRaConstants.UserName, userName);
+                    paramaters.Add(BelnoRaConstants.UserPassword, PasswordEncryption.EncryptString(password));
 
-                    paramaters.Add("cdb", CDB.ToString());
-                    paramaters.Add("ExternalPartyKey", MD5Helper.InsecureHash(ProductId.ToString().ToLower()));
+                    paramaters.Add(BelnoRaConstants.CDB, CDB.ToString());
+                    paramaters.Add(BelnoRaConstants.ExternalPartyKey, MD5Helper.InsecureHash(ProductId.ToString().ToLower()));
 
                     // if clinical user is checked
-                    paramaters.Add("ValidateAltatecUser", "false");
+                    paramaters.Add(BelnoRaConstants.ValidateAltatecUser, "false");
 
                     error = outcome = null;
 
@@ -315,8 +315,8 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("PatientNumber", patientID);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.PatientId, patientID);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetPatientDemographics, paramaters, out outputXml, out error, out outcome);
             }
@@ -339,8 +339,8 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("PatientNumber", patientID.ToString());
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.PatientId, patientID.ToString());
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetMedicalRecord, paramaters, out medicalRecordXml, out error, out outcome);
             }
@@ -363,9 +363,9 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("PatientNumber", patientID);
-                paramaters.Add("NoOfDays", NoOfDays);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.PatientId, patientID);
+                paramaters.Add(BelnoRaConstants.NoOfDays, NoOfDays);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetEvents, paramaters, out medicalRecordXml, out error, out outcome);
             }
@@ -387,8 +387,8 @@ namespace AlnoLor
             {
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
-                paramaters.Add("PatientNumber", PatientID);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.PatientId, PatientID);
 
                 return StandardCall(sessionId, BelnoRaConstants.GetAttachments, paramaters, out matches, out error, out outcome);
             }
@@ -411,8 +411,8 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
-                paramaters.Add("PatientNumber", patientID.ToString());
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.PatientId, patientID.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetCodedRecord, paramaters, out medicalRecordXml, out error, out outcome);
             }
@@ -434,9 +434,9 @@ namespace AlnoLor
             {
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("PatientNumber", patientID);
-                paramaters.Add("NoOfDays", noOfDays);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.PatientId, patientID);
+                paramaters.Add(BelnoRaConstants.NoOfDays, noOfDays);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetMedicationIssues, paramaters, out medicalRecordXml, out error, out outcome);
             }
@@ -460,9 +460,9 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("StartId", startId.ToString());
-                paramaters.Add("BatchSize", batchSize.ToString());
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.StartId, startId.ToString());
+                paramaters.Add(BelnoRaConstants.BatchSize, batchSize.ToString());
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetPatientSequence, paramaters, out outputXml, out error, out outcome);
             }
@@ -485,8 +485,8 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("FromDate", fromDate);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.FromDate, fromDate);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetChangedPatients, paramaters, out outputXml, out error, out outcome);
             }
@@ -503,8 +503,8 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("FromDate", fromDate);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.FromDate, fromDate);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetChangedPatientsMR, paramaters, out outputXml, out error, out outcome);
             }
@@ -527,9 +527,9 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("MinutesBefore", minutesBefore);
-                paramaters.Add("MinutesWithin", minutesWithIn);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.MinutesBefore, minutesBefore);
+                paramaters.Add(BelnoRaConstants.MinutesWithin, minutesWithIn);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetBookedPatients, paramaters, out outputXml, out error, out outcome);
             }
@@ -552,9 +552,9 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("MinutesBefore", minutesBefore);
-                paramaters.Add("MinutesWithin", minutesWithin);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.MinutesBefore, minutesBefore);
+                paramaters.Add(BelnoRaConstants.MinutesWithin, minutesWithin);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetArrivedPatients, paramaters, out outputXml, out error, out outcome);
             }
@@ -577,9 +577,9 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("MinutesBefore", before.ToString());
-                paramaters.Add("MinutesWithin", within.ToString());
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.MinutesBefore, before.ToString());
+                paramaters.Add(BelnoRaConstants.MinutesWithin, within.ToString());
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetSentInPatients, paramaters, out sentin, out error, out outcome);
             }
@@ -605,7 +605,7 @@ namespace AlnoLor
                     PatientApiFormatter paramaters = new PatientApiFormatter();
 
                     UserInRoleGuid = new System.Guid(message.Parameters["UserInRoleGuid"]);
-                    paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                    paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
                     return StandardCall(sessionId, BelnoRaConstants.GetCurrentUser, paramaters, out outputXml, out error, out outcome);
                 }
                 else
@@ -619,7 +619,7 @@ namespace AlnoLor
             else
             {
                 PatientApiFormatter paramaters = new PatientApiFormatter();
-                paramaters.Add("UserGuid", Guid.Empty.ToString());
+                paramaters.Add(BelnoRaConstants.UserGuid, Guid.Empty.ToString());
                 return StandardCall(sessionId, BelnoRaConstants.GetCurrentUser, paramaters, out outputXml, out error, out outcome);
             }
         }
@@ -639,8 +639,8 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("MatchedTerms", matchedTerms);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.MatchedTerms, matchedTerms);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetMatchedPatients, paramaters, out matchedLists, out error, out outcome);
             }
@@ -729,9 +729,9 @@ namespace AlnoLor
 
                 statusId++;
 
-                paramaters.Add("SlotId", slotId);
-                paramaters.Add("StatusId", statusId);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.AppointmentSlotId, slotId);
+                paramaters.Add(BelnoRaConstants.StatusId, statusId);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.SetAppointmentStatus, paramaters, out response, out error, out outcome);
             }
@@ -765,9 +765,9 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("PatientNumber", patientID);
-                paramaters.Add("MrXml", new Attachment().AddPhysicalAttachments(attachmentPath, FormatFileRecordXml(fileXml)));
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.PatientId, patientID);
+                paramaters.Add(BelnoRaConstants.MrXml, new Attachment().AddPhysicalAttachments(attachmentPath, FormatFileRecordXml(fileXml)));
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 object response = string.Empty;
 
@@ -796,9 +796,9 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("DocumentId", documentId);
-                paramaters.Add("PatientNumber", patientID);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.DocumentId, documentId);
+                paramaters.Add(BelnoRaConstants.PatientId, patientID);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 object x = StandardCall(sessionId, BelnoRaConstants.GetBase64AttachmentData, paramaters, out xmlAttachment, out error, out outcome);
 
@@ -828,8 +828,8 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("PatientNumber", patientId);
-                paramaters.Add("UserGuid", UserInRoleGuid.ToString());
+                paramaters.Add(BelnoRaConstants.PatientId, patientId);
+                paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
                 return StandardCall(sessionId, BelnoRaConstants.GetAttachments, paramaters, out xmlAttachment, out error, out outcome);
             }
@@ -861,7 +861,7 @@ namespace AlnoLor
                 CheckSessionId(sessionId);
 
 
-                apiParams.Add("ExternalPartyKey", MD5Helper.InsecureHash(ProductId.ToString().ToLower()));
+                apiParams.Add(BelnoRaConstants.ExternalPartyKey, MD5Helper.InsecureHash(ProductId.ToString().ToLower()));
 
                 outputXml = ExecuteDataCall(FormatMessage(apiFunction, apiParams));
 
@@ -941,15 +941,15 @@ namespace AlnoLor
 
                             PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                            paramaters.Add("username", formA.tbUserName.Text);
-                            paramaters.Add("password", PasswordEncryption.EncryptString(formA.tbPassword.Text));
+                            paramaters.Add(BelnoRaConstants.UserName, formA.tbUserName.Text);
+                            paramaters.Add(BelnoRaConstants.UserPassword, PasswordEncryption.EncryptString(formA.tbPassword.Text));
 
-                            paramaters.Add("cdb", CDB.ToString());
-                            paramaters.Add("ExternalPartyKey", MD5Helper.InsecureHash(ProductId.ToString()));
+                            paramaters.Add(BelnoRaConstants.CDB, CDB.ToString());
+                            paramaters.Add(BelnoRaConstants.ExternalPartyKey, MD5Helper.InsecureHash(ProductId.ToString()));
 
                             // now validate with the clinical (altatec) authentication process by logging on
                             // if cliical user is checked
-                            paramaters.Add("ValidateAltatecUser", "true");
+                            paramaters.Add(BelnoRaConstants.ValidateAltatecUser, "true");
 
                             object error = null;
                             object outcome = null;
@@ -1186,23 +1186,23 @@ namespace AlnoLor
 
                 PatientApiFormatter paramaters = new PatientApiFormatter();
 
-                paramaters.Add("username", UserName);
-                paramaters.Add("password", PasswordEncryption.EncryptString(password));
+                paramaters.Add(BelnoRaConstants.UserName, UserName);
+                paramaters.Add(BelnoRaConstants.UserPassword, PasswordEncryption.EncryptString(password));
 
-                paramaters.Add("cdb", CDB.ToString());
+                paramaters.Add(BelnoRaConstants.CDB, CDB.ToString());
 
                 XmlDocument outputXML = new XmlDocument();
 
                 outputXML.LoadXml(authenticateXml.ToString());
 
-                paramaters.Add("UserInRoleId", UserInRoleId.ToString());
+                paramaters.Add(BelnoRaConstants.UserInRoleId, UserInRoleId.ToString());
 
                 if (autologon.cbYes.Checked)
-                    paramaters.Add("AutoLogon", "true");
+                    paramaters.Add(BelnoRaConstants.CanAutoLogon, "true");
                 else
-                    paramaters.Add("AutoLogon", "false");
+                    paramaters.Add(BelnoRaConstants.CanAutoLogon, "false");
 
-                paramaters.Add("ExternalPartyKey", MD5Helper.InsecureHash(ProductId.ToString()));
+                paramaters.Add(BelnoRaConstants.ExternalPartyKey, MD5Helper.InsecureHash(ProductId.ToString()));
 
                 object error = null;
                 object outcome = null;
