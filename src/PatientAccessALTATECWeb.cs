@@ -62,7 +62,7 @@ namespace AlnoLor
             version = "1.0";
             loginID = string.Empty;
             error = "Error ";
-            outcome = 1.ToString();
+            outcome = BelnoRaConstants.Success.ToString();
 
             return 1;
         }
@@ -192,7 +192,7 @@ namespace AlnoLor
                 loginID = "";
                 cdb = "0";
                 error = FormatError(e, "InitializeWithID");
-                outcome = (-1).ToString();
+                outcome = BelnoRaConstants.ReferToError.ToString();
                 return 0;
             }
         }
@@ -263,7 +263,7 @@ namespace AlnoLor
                     }
                     else
                     {
-                        outcome = 3;
+                        outcome = (int)ProductAccess.FAIL;
                         error = "Username or Password Invalid - Please use your Partner Product Password and not the clinical Password";
                         sessionId = SessionId = SecurityKeys = null;
                         return 0;
@@ -278,7 +278,7 @@ namespace AlnoLor
             {
                 sessionId = string.Empty;
                 error = FormatError(e, "Logon");
-                outcome = 0.ToString();
+                outcome = BelnoRaConstants.Fail.ToString();
                 return 0;
             }
         }
@@ -394,7 +394,7 @@ namespace AlnoLor
             }
             matches = null;
             error = "User does not have access rights to use this function";
-            outcome = 4;
+            outcome = (int)ProductAccess.NOACCESS;
             return null;
         }
 
@@ -646,7 +646,7 @@ namespace AlnoLor
             }
             matchedLists = null;
             error = "User does not have access rights to use this function";
-            outcome = -1;
+            outcome = BelnoRaConstants.ReferToError;
             return null;
         }
 
@@ -703,7 +703,7 @@ namespace AlnoLor
             catch (Exception e)
             {
                 error = FormatError(e, "GetCurrentPatientID");
-                outcome = 0.ToString();
+                outcome = BelnoRaConstants.Fail.ToString();
                 patientId = -1;
                 return 0;
             }
@@ -736,7 +736,7 @@ namespace AlnoLor
                 return StandardCall(sessionId, BelnoRaConstants.SetAppointmentStatus, paramaters, out response, out error, out outcome);
             }
             error = "User does not have access rights to use this function";
-            outcome = -1;
+            outcome = BelnoRaConstants.ReferToError;
             return null;
         }
 
@@ -776,7 +776,7 @@ namespace AlnoLor
             catch (Exception e)
             {
                 error = FormatError(e, "FileRecord");
-                outcome = (-1).ToString();
+                outcome = BelnoRaConstants.ReferToError.ToString();
                 return 0;
             }
         }
@@ -802,7 +802,7 @@ namespace AlnoLor
 
                 object x = StandardCall(sessionId, BelnoRaConstants.GetBase64AttachmentData, paramaters, out xmlAttachment, out error, out outcome);
 
-                if (outcome.ToString() == (-1).ToString())
+                if (outcome.ToString() == BelnoRaConstants.ReferToError.ToString())
                     outcome = "0";
 
                 return x;
@@ -810,7 +810,7 @@ namespace AlnoLor
             }
             xmlAttachment = null;
             error = "User does not have access rights to use this function";
-            outcome = -1;
+            outcome = BelnoRaConstants.ReferToError;
             return null;
         }
 
@@ -835,7 +835,7 @@ namespace AlnoLor
             }
             xmlAttachment = null;
             error = "User does not have access rights to use this function";
-            outcome = -1;
+            outcome = BelnoRaConstants.ReferToError;
             return null;
         }
         #region Private Methods
@@ -870,7 +870,7 @@ namespace AlnoLor
             catch (Exception e)
             {
                 error = FormatError(e, apiFunction);
-                outcome = 0.ToString();
+                outcome = BelnoRaConstants.Fail.ToString();
                 return 0;
             }
         }
