@@ -800,12 +800,12 @@ namespace AlnoLor
                 paramaters.Add(BelnoRaConstants.PatientId, patientID);
                 paramaters.Add(BelnoRaConstants.UserGuid, UserInRoleGuid.ToString());
 
-                object x = StandardCall(sessionId, BelnoRaConstants.GetBase64AttachmentData, paramaters, out xmlAttachment, out error, out outcome);
+                object result = StandardCall(sessionId, BelnoRaConstants.GetBase64AttachmentData, paramaters, out xmlAttachment, out error, out outcome);
 
                 if (outcome.ToString() == BelnoRaConstants.ReferToError.ToString())
                     outcome = "0";
 
-                return x;
+                return result;
 
             }
             xmlAttachment = null;
@@ -895,12 +895,8 @@ namespace AlnoLor
             {
                 #region Certificate process
 
-                string certDetails;
-
                 //PFX not found so activate product
-                certDetails = string.Empty;
-
-                if (!ActivateProduct(certDetails, loginId, password, bAltatecWebRunning))
+                if (!ActivateProduct(string.Empty, loginId, password, bAltatecWebRunning))
                 {
                     return false;
                 }
@@ -921,8 +917,6 @@ namespace AlnoLor
         private bool ActivateProduct(string certDetails, String loginId, String password, bool bAltatecWebRunning)
         {
             bool sucess = false;
-
-            Guid localProductId = new Guid(loginId);
 
             try
             {
@@ -1101,15 +1095,13 @@ namespace AlnoLor
 
                 auth.LoadXml(SecurityKeys);
 
-                IXPathNavigable navigator = auth as IXPathNavigable;
+                XPathNavigator nav = auth.CreateNavigator();
 
-                XPathNavigator nav = navigator.CreateNavigator();
+                String securityKeyPath = "/ExternalUserInformation/SecurityKeysList/SecurityKey";
 
-                String login = "/ExternalUserInformation/SecurityKeysList/SecurityKey";
-
-                foreach (XPathNavigator prop1 in nav.Select(login))
+                foreach (XPathNavigator securityKey in nav.Select(securityKeyPath))
                 {
-                    if (prop1.InnerXml == key)
+                    if (securityKey.InnerXml == key)
                     {
                         hasKey = true;
                         break;
@@ -1142,13 +1134,9 @@ namespace AlnoLor
             XmlDocument outputXmlDocument = new XmlDocument();
             outputXmlDocument.LoadXml(xml);
 
-            IXPathNavigable navigator = outputXmlDocument as IXPathNavigable;
+            string userInRolePath = "/ExternalUserInformation/UserList/UserInRoleGuid";
 
-            XPathNavigator nav = navigator.CreateNavigator();
-
-            string STR = "/ExternalUserInformation/UserList/UserInRoleGuid";
-
-            XmlNode element = outputXmlDocument.SelectSingleNode(STR);
+            XmlNode element = outputXmlDocument.SelectSingleNode(userInRolePath);
 
             if (element != null)
             {
@@ -1162,7 +1150,7 @@ namespace AlnoLor
             XmlDocument outputXmlDocument = new XmlDocument();
             bool sucess = false;
 
-            outputXmlDocument.LoadXml(authenticateXml.ToString());
+            outputXmlDocument.LoadXml(authenticateXml);
 
             XmlNodeList list = outputXmlDocument.GetElementsByTagName("UserLoginName");
 
@@ -1190,10 +1178,6 @@ namespace AlnoLor
                 paramaters.Add(BelnoRaConstants.UserPassword, PasswordEncryption.EncryptString(password));
 
                 paramaters.Add(BelnoRaConstants.CDB, CDB.ToString());
-
-                XmlDocument outputXML = new XmlDocument();
-
-                outputXML.LoadXml(authenticateXml.ToString());
 
                 paramaters.Add(BelnoRaConstants.UserInRoleId, UserInRoleId.ToString());
 

@@ -158,8 +158,7 @@ namespace AlnoLor
 
         protected string FormatMessage(string method)
         {
-          // The cast gives the null argument the PatientApiFormatter type for the call.
-          return BelnoRaFormattingHelper.FormatMessage(CDB, externalUserName, method, (PatientApiFormatter)null, ProductId, UserName, Password);
+          return BelnoRaFormattingHelper.FormatMessage(CDB, externalUserName, method, null, ProductId, UserName, Password);
         }
 
         protected string FormatMessage(string method, PatientApiFormatter apiFormatter)
