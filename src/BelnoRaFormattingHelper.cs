@@ -56,8 +56,8 @@ namespace AlnoLor
         {
             string ClientIP = Dns.GetHostAddresses(Dns.GetHostName())[0].ToString();
 
-            string response = "<AptsMsg SessionId=\"{0}\" Action=\"{1}\" ClientIP=\"{2}\"><Slot Id=\"{3}\"><NewId>{4}</NewId></Slot></AptsMsg>";
-            string message = string.Format(response, SecurityElement.Escape(sessionId), SecurityElement.Escape(action), SecurityElement.Escape(ClientIP), SecurityElement.Escape(slotId), SecurityElement.Escape(newId));
+            string messageFormat = "<AptsMsg SessionId=\"{0}\" Action=\"{1}\" ClientIP=\"{2}\"><Slot Id=\"{3}\"><NewId>{4}</NewId></Slot></AptsMsg>";
+            string message = string.Format(messageFormat, SecurityElement.Escape(sessionId), SecurityElement.Escape(action), SecurityElement.Escape(ClientIP), SecurityElement.Escape(slotId), SecurityElement.Escape(newId));
             return message;
 
         }
